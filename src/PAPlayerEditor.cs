@@ -3,6 +3,7 @@ using HarmonyLib;
 using UnityEngine;
 using BepInEx.Logging;
 using BepInEx.Configuration;
+using System.Runtime.CompilerServices;
 
 namespace PA_PlayerEditor
 {
@@ -46,16 +47,28 @@ namespace PA_PlayerEditor
         [HarmonyPatch("Update")]
         class Sizeifier
         {
+            // Whether each player had scale 0, hidden, before its first Update.
+            static readonly ConditionalWeakTable<Player, object> HiddenAtSpawn = new ConditionalWeakTable<Player, object>();
             /// <summary>
             /// Runs after every Player.Update, so the configured size replaces any scale the game
-            /// set that frame.
+            /// set that frame, except on a nano that BetterZenMode or HideEditorNano hid at spawn,
+            /// which stays hidden for the rest of that spawn.
             /// </summary>
             [HarmonyPostfix]
-            static void Sizeify(ref Renderer ___render, ref Rigidbody2D ___rb)
+            static void Sizeify(Player __instance, ref Renderer ___render, ref Rigidbody2D ___rb)
             {
                 // The render object and the rigidbody object get the same uniform scale, e.g. size
                 // 2 gives (2, 2, 2).
                 Vector3 YC = ___render.transform.localScale;
+                if (!HiddenAtSpawn.TryGetValue(__instance, out object hidden))
+                {
+                    hidden = YC.Equals(new Vector3(0f, 0f, 0f));
+                    HiddenAtSpawn.Add(__instance, hidden);
+                }
+                if ((bool)hidden == true)
+                {
+                    return;
+                }
                 YC = new Vector3(SZF.Value, SZF.Value, SZF.Value);
                 ___render.gameObject.transform.localScale = YC;
                 ___rb.gameObject.transform.localScale = YC;
