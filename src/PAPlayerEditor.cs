@@ -59,19 +59,19 @@ namespace PA_PlayerEditor
             {
                 // The render object and the rigidbody object get the same uniform scale, e.g. size
                 // 2 gives (2, 2, 2).
-                Vector3 YC = ___render.transform.localScale;
+                Vector3 scale = ___render.transform.localScale;
                 if (!HiddenAtSpawn.TryGetValue(__instance, out object hidden))
                 {
-                    hidden = YC.Equals(new Vector3(0f, 0f, 0f));
+                    hidden = scale.Equals(new Vector3(0f, 0f, 0f));
                     HiddenAtSpawn.Add(__instance, hidden);
                 }
                 if ((bool)hidden == true)
                 {
                     return;
                 }
-                YC = new Vector3(SZF.Value, SZF.Value, SZF.Value);
-                ___render.gameObject.transform.localScale = YC;
-                ___rb.gameObject.transform.localScale = YC;
+                scale = new Vector3(SZF.Value, SZF.Value, SZF.Value);
+                ___render.gameObject.transform.localScale = scale;
+                ___rb.gameObject.transform.localScale = scale;
             }
         }
         [HarmonyPatch(typeof(Player))]
@@ -91,10 +91,10 @@ namespace PA_PlayerEditor
                 {
                     if (BZM.Value == true)
                     {
-                        Vector3 YC = ___render.transform.localScale;
-                        YC = new Vector3(0f, 0f, 0f);
-                        ___render.gameObject.transform.localScale = YC;
-                        ___rb.gameObject.transform.localScale = YC;
+                        Vector3 scale = ___render.transform.localScale;
+                        scale = new Vector3(0f, 0f, 0f);
+                        ___render.gameObject.transform.localScale = scale;
+                        ___rb.gameObject.transform.localScale = scale;
                     }
                 }
             }
@@ -112,10 +112,10 @@ namespace PA_PlayerEditor
                 {
                     if (HEN.Value == true)
                     {
-                        Vector3 YC = ___render.transform.localScale;
-                        YC = new Vector3(0f, 0f, 0f);
-                        ___render.gameObject.transform.localScale = YC;
-                        ___rb.gameObject.transform.localScale = YC;
+                        Vector3 scale = ___render.transform.localScale;
+                        scale = new Vector3(0f, 0f, 0f);
+                        ___render.gameObject.transform.localScale = scale;
+                        ___rb.gameObject.transform.localScale = scale;
                     }
                 }
             }
