@@ -62,7 +62,7 @@ namespace PA_PlayerEditor
                 Vector3 scale = ___render.transform.localScale;
                 if (!HiddenAtSpawn.TryGetValue(__instance, out object hidden))
                 {
-                    hidden = scale.Equals(new Vector3(0f, 0f, 0f));
+                    hidden = scale.Equals(Vector3.zero);
                     HiddenAtSpawn.Add(__instance, hidden);
                 }
                 if ((bool)hidden == true)
@@ -91,10 +91,8 @@ namespace PA_PlayerEditor
                 {
                     if (BZM.Value == true)
                     {
-                        Vector3 scale = ___render.transform.localScale;
-                        scale = new Vector3(0f, 0f, 0f);
-                        ___render.gameObject.transform.localScale = scale;
-                        ___rb.gameObject.transform.localScale = scale;
+                        ___render.gameObject.transform.localScale = Vector3.zero;
+                        ___rb.gameObject.transform.localScale = Vector3.zero;
                     }
                 }
             }
@@ -112,10 +110,8 @@ namespace PA_PlayerEditor
                 {
                     if (HEN.Value == true)
                     {
-                        Vector3 scale = ___render.transform.localScale;
-                        scale = new Vector3(0f, 0f, 0f);
-                        ___render.gameObject.transform.localScale = scale;
-                        ___rb.gameObject.transform.localScale = scale;
+                        ___render.gameObject.transform.localScale = Vector3.zero;
+                        ___rb.gameObject.transform.localScale = Vector3.zero;
                     }
                 }
             }

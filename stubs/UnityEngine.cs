@@ -10,6 +10,8 @@ namespace UnityEngine
     {
         public float x = x, y = y, z = z;
 
+        public static Vector3 zero => new(0f, 0f, 0f);
+
         public override string ToString() => $"({x}, {y}, {z})";
     }
 
