@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 
 namespace PA_PlayerEditor
 {
-    [BepInPlugin("PrideNex.playereditor", "PA Player Editor by PrideNex", "1.6")]
+    [BepInPlugin(modGUID, modName, modVersion)]
     [BepInProcess("Project Arrhythmia.exe")]
     public class PAPlayerEditor : BaseUnityPlugin
     {
