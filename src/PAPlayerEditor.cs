@@ -102,7 +102,7 @@ namespace PA_PlayerEditor
         class HideEditorNano
         {
             [HarmonyPrefix]
-            static void Invinciblify(ref Renderer ___render, ref Rigidbody2D ___rb)
+            static void Hideify(ref Renderer ___render, ref Rigidbody2D ___rb)
             {
                 // The editor check is the reverse of the zen-mode check, so this and BetterZenMode
                 // never both act on one spawn.
